@@ -1,0 +1,8 @@
+using UnityEngine; 
+
+namespace DentedPixel {
+	/// <summary>
+	/// Declares no members, so it holds no state or behaviour.
+	/// </summary>
+	public class LeanDummy {}
+}
