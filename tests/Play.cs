@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Example;
 using tapSolder;
 using UnityEngine;
@@ -31,6 +32,12 @@ namespace Tests
         public void Start(string policyUrl = null, Action tweakGameScene = null)
         {
             Host.Reset();
+            // A new process starts with the game's static fields empty (ShopManager keeps its store in one).
+            foreach (FieldInfo field in typeof(TapSolderGame).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)).Where(f => !f.IsLiteral && !f.IsInitOnly))
+            {
+                field.SetValue(null, null);
+            }
             Host.Output = null;
             Host.PersistentDataPath = Data;
             Host.RegisterScene(0, () => PolicyScene.Build(policyUrl ?? LocalPolicy));
