@@ -11,8 +11,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 1f / 30f;
-        public static float time => (float)Engine.time;
-        public static int frameCount => Engine.frame;
     }
 
     public static class Debug
@@ -196,7 +194,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger = true;
 
         internal virtual float WorldRadius => 0f;
 

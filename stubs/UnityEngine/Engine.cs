@@ -282,7 +282,6 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             copy.tag = source.tag;
-            copy.layer = source.layer;
             copy.activeSelfFlag = source.activeSelfFlag;
             copy.transform.localPosition = source.transform.localPosition;
             copy.transform.localRotation = source.transform.localRotation;

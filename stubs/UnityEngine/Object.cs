@@ -56,7 +56,6 @@ namespace UnityEngine
         internal bool persistent;
 
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
 
@@ -131,7 +130,6 @@ namespace UnityEngine
 
         public bool CompareTag(string value) => gameObject.CompareTag(value);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
     }
 
@@ -160,8 +158,6 @@ namespace UnityEngine
         {
             if (routine != null) { routine.done = true; }
         }
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }
@@ -198,9 +194,6 @@ namespace UnityEngine
         }
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-        public Transform Find(string childName) => children.FirstOrDefault(c => c.name == childName);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
@@ -260,12 +253,8 @@ namespace UnityEngine
         }
     }
 
+    // UI objects carry one; tweens move its localPosition as its anchored position.
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
     }
 }
