@@ -135,14 +135,9 @@ public static class LeanTween
         tweens.RemoveAll(d => d.done);
     }
 
-    internal static float Lerp(float from, float to, float r)
+    private static float Lerp(float from, float to, float r)
     {
         return from + (to - from) * r;
-    }
-
-    internal static Vector3 Lerp(Vector3 from, Vector3 to, float r)
-    {
-        return new Vector3(Lerp(from.x, to.x, r), Lerp(from.y, to.y, r), Lerp(from.z, to.z, r));
     }
 }
 
@@ -156,13 +151,13 @@ public static class LeanTweenExt
     public static LTDescr LeanMoveLocal(this Transform transform, Vector3 to, float time)
     {
         var from = transform.localPosition;
-        return LeanTween.Add(transform.gameObject, time, r => transform.localPosition = LeanTween.Lerp(from, to, r));
+        return LeanTween.Add(transform.gameObject, time, r => transform.localPosition = Vector3.Lerp(from, to, r));
     }
 
     public static LTDescr LeanScale(this Transform transform, Vector3 to, float time)
     {
         var from = transform.localScale;
-        return LeanTween.Add(transform.gameObject, time, r => transform.localScale = LeanTween.Lerp(from, to, r));
+        return LeanTween.Add(transform.gameObject, time, r => transform.localScale = Vector3.Lerp(from, to, r));
     }
 
     public static LTDescr LeanRotate(this Transform transform, Vector3 to, float time)
@@ -170,7 +165,7 @@ public static class LeanTweenExt
         var from = transform.localEulerAngles;
         // The shortest way round, as LeanTween does.
         var target = new Vector3(Closest(from.x, to.x), Closest(from.y, to.y), Closest(from.z, to.z));
-        return LeanTween.Add(transform.gameObject, time, r => transform.localEulerAngles = LeanTween.Lerp(from, target, r));
+        return LeanTween.Add(transform.gameObject, time, r => transform.localEulerAngles = Vector3.Lerp(from, target, r));
     }
 
     private static float Closest(float from, float to)
