@@ -145,11 +145,11 @@ namespace Example
             MoneyViewer money = new MoneyViewer();
             Fill(money, "moneyText", Tmp("EndMoney", top.transform));
             GameObject win = Ui("WinPanel", t);
-            Label("WinLabel", win.transform, "you_win");
+            Label("WinLabel", win.transform, "you_win", true);
             GameObject lose = Ui("LosePanel", t);
-            Label("LoseLabel", lose.transform, "you_lose");
+            Label("LoseLabel", lose.transform, "you_lose", true);
             GameObject resume = Ui("ResumePanel", t);
-            Button resumeButton = Button("Continue", resume.transform, "continue");
+            Button resumeButton = Button("Continue", resume.transform, "continue", true);
             TextMeshProUGUI counter = Tmp("ResumeCounter", resume.transform);
             GameObject upgrade = Ui("UpgradePanel", t);
             var upgrades = new List<UpgradeButton>
@@ -159,7 +159,7 @@ namespace Example
                 UpgradeButton("UpgradeBooster", TypeUpgradeEnum.Booster, "upgrade_booster", upgrade.transform),
             };
             GameObject restart = Ui("RestartPanel", t);
-            Button restartButton = Button("Restart", restart.transform, "restart");
+            Button restartButton = Button("Restart", restart.transform, "restart", true);
             foreach (GameObject later in new[] { top, win, lose, resume, upgrade, restart })
             {
                 later.SetActive(false);
@@ -174,7 +174,7 @@ namespace Example
 
         private static UpgradeButton UpgradeButton(string name, TypeUpgradeEnum type, string label, Transform parent)
         {
-            Button button = Button(name, parent, label);
+            Button button = Button(name, parent, label, true);
             UpgradeButton upgrade = button.gameObject.AddComponent<UpgradeButton>();
             Transform t = button.transform;
             Fill(upgrade, "typeUpgrade", type, "buyButton", button, "valueUpgradeText", Tmp(name + "Value", t),
@@ -190,12 +190,12 @@ namespace Example
             ScreenScorePopup popup = Ui("ScreenScorePopup", parent).AddComponent<ScreenScorePopup>();
             GameObject main = Ui("ScorePopupPanel", popup.transform);
             TextMeshProUGUI score = Tmp("Score", main.transform);
-            Button doubleReward = Button("Double", main.transform, "double");
+            Button doubleReward = Button("Double", main.transform, "double", true);
             TextMeshProUGUI scoreDouble = Tmp("ScoreDouble", doubleReward.transform);
             Button close = Button("ScorePopupClose", main.transform);
             TextMeshProUGUI scoreClose = Tmp("ScoreClose", close.transform);
             GameObject noAds = Ui("ScoreNoAdsPanel", popup.transform);
-            Button buyNoAds = Button("ScorePopupBuyNoAds", noAds.transform, "no_ads");
+            Button buyNoAds = Button("ScorePopupBuyNoAds", noAds.transform, "no_ads", true);
 
             Fill(popup, "closeButton", close, "buyNoAdsButton", buyNoAds, "doubleRewardButton", doubleReward,
                 "scoreText", score, "scoreDoubleText", scoreDouble, "scoreCloseText", scoreClose,
@@ -218,11 +218,11 @@ namespace Example
             TextMeshProUGUI coins = Tmp(prefix + "Coins", moneyPanel.transform);
             Image image = Image(prefix + "Image", main.transform);
             Image secondImage = Image(prefix + "SecondImage", main.transform);
-            Button buy = Button(prefix + "Buy", main.transform, "buy");
+            Button buy = Button(prefix + "Buy", main.transform, "buy", true);
             TextMeshProUGUI cost = Tmp(prefix + "Cost", buy.transform);
             Animator animator = buy.gameObject.AddComponent<Animator>();
-            Button freeCoins = Button(prefix + "FreeCoins", main.transform, "free_coins");
-            Button close = Button(prefix + "Close", main.transform, "close");
+            Button freeCoins = Button(prefix + "FreeCoins", main.transform, "free_coins", true);
+            Button close = Button(prefix + "Close", main.transform, "close", true);
 
             Fill(popup, "productIdInApp", productId, "closeButton", close, "buyButton", buy, "freeCoinsButton", freeCoins,
                 "titleText", title, "countCoinsText", coins, "costInApp", cost, "inAppImage", image,
@@ -237,8 +237,8 @@ namespace Example
             ScreenInfoDisableAdsPopup popup = Ui("ScreenInfoDisableAdsPopup", parent).AddComponent<ScreenInfoDisableAdsPopup>();
             GameObject main = Ui("InfoPanel", popup.transform);
             TextMeshProUGUI message = Tmp("InfoMessage", main.transform);
-            Button ok = Button("InfoContinue", main.transform, "continue");
-            Button close = Button("InfoClose", main.transform, "close");
+            Button ok = Button("InfoContinue", main.transform, "continue", true);
+            Button close = Button("InfoClose", main.transform, "close", true);
             Fill(popup, "closeButton", close, "continueButton", ok, "messageText", message,
                 "buttonClickAudioClip", new AudioClip("button_click"), "openScreenAudioClip", new AudioClip("popup_open"),
                 "panelMainPopup", main);
@@ -620,21 +620,29 @@ namespace Example
 
         private static TextMeshProUGUI Tmp(string name, Transform parent) => Ui(name, parent).AddComponent<TextMeshProUGUI>();
 
-        /// <summary>A Text whose DLocalizeMe fills it from the Localization table at Start.</summary>
-        private static void Label(string name, Transform parent, string code)
+        /// <summary>
+        /// A Text whose DLocalizeMe fills it from the Localization table at Start; with textMesh, a
+        /// TextMeshProUGUI with DLocalizeMeTextMesh (the screens whose own texts are TextMesh Pro).
+        /// </summary>
+        private static void Label(string name, Transform parent, string code, bool textMesh = false)
         {
+            if (textMesh)
+            {
+                Tmp(name, parent).gameObject.AddComponent<DLocalizeMeTextMesh>().code = code;
+                return;
+            }
             Text(name, parent, "").gameObject.AddComponent<DLocalizeMe>().code = code;
         }
 
         /// <summary>A button with its own Image and, given a localization code, a label under it.</summary>
-        internal static Button Button(string name, Transform parent, string labelCode = null)
+        internal static Button Button(string name, Transform parent, string labelCode = null, bool textMesh = false)
         {
             GameObject go = Ui(name, parent);
             go.AddComponent<Image>();
             Button button = go.AddComponent<Button>();
             if (labelCode != null)
             {
-                Label(name + "Label", go.transform, labelCode);
+                Label(name + "Label", go.transform, labelCode, textMesh);
             }
             return button;
         }

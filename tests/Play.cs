@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Example;
 using tapSolder;
 using UnityEngine;
@@ -21,6 +22,10 @@ namespace Tests
     {
         public static readonly string LocalPolicy = "file://" + Path.Combine(AppContext.BaseDirectory, "policy.html");
         public readonly string Data = Path.Combine(Path.GetTempPath(), "tapsolder-test-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>The tests read the English texts whatever the machine's language.</summary>
+        [ModuleInitializer]
+        internal static void English() => Host.SystemLanguage = SystemLanguage.English;
 
         public Play(string policyUrl = null, Action tweakGameScene = null)
         {

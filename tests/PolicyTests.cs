@@ -63,6 +63,11 @@ namespace Tests
                 source.language = "en";
                 Assert.Equal("I have read and accept the Privacy Policy", source.GetLocalText("agree"));
                 Assert.Equal("no_such_key", DLocalizationManager.Instance.GetLocalText("no_such_key"));
+
+                // The TextMesh Pro labels of the game's popups read the shared manager's table.
+                play.StartLevel();
+                LoseAndWaitForScore();
+                Assert.Equal("Удвоить", Host.Find("DoubleLabel").GetComponent<TMPro.TextMeshProUGUI>().text);
             }
             finally
             {
