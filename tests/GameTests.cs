@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using tapSolder;
 using UnityEngine;
 using UnityEngine.PlayerLoop;
@@ -63,6 +64,26 @@ namespace Tests
             Host.Run(0.5f);
             Assert.False(Shown("StartGame"));
             Assert.True(Shown("ZoneLeft"));
+
+            // Start while the settings still slide in: they slide out first, then the game starts.
+            play.Start();
+            Tap("Settings");
+            Tap("StartGame");
+            Host.Run(1.2f);
+            Assert.True(Shown("Settings"));
+            Host.Run(1);
+            Assert.True(Shown("ZoneLeft"));
+        }
+
+        [Fact]
+        public void An_enemy_from_above_is_the_flyer_of_the_asked_type()
+        {
+            using var play = new Play();
+            play.StartLevel();
+            var settings = (DefaultSettingEmpty)typeof(TapSolderGame).GetField("defaultSettingEmpty", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game);
+            settings.EnemyInfoList.Insert(0, new EmptyInfo { EmptyPrefab = settings.EnemyInfoList[0].EmptyPrefab, TypeEmpty = TypeEmptyEnum.Melee, CanFly = true });
+            Game.ControllerEmpty.Spawn(DirectionPointEnum.LeftUp, TypeEmptyEnum.Shoot, new LevelInfo().GetInfoEmpty(TypeEmptyEnum.Shoot));
+            Assert.IsType<EmptyFlyShoot>(Game.ControllerEmpty.EmptyList[^1]);
         }
 
         [Fact]

@@ -108,8 +108,11 @@ namespace Tests
             timer.ResetTimer();
             for (int i = 0; i < 40; i++) { timer.Update(); }
             Assert.Equal(2, ready);
+            timer.ResetTimer();
+            timer.Update();
             timer.UpdateTime(5f);
             Assert.Equal(3, ready);
+            Assert.Equal(1f, timer.ValueCanActivity);
         }
 
         [Fact]

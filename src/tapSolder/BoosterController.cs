@@ -206,6 +206,7 @@ namespace tapSolder
         {
             runTimer = false;
             needTime = newTime;
+            valueCanActivity = 1;
             canActivateAction?.Invoke(TypeBooster);
         }
     }

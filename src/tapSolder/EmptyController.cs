@@ -38,12 +38,11 @@ namespace tapSolder
             SpawnPointEmpty point = spawnPointList.FirstOrDefault(p => p.DirectionPoint ==  partScDirectionSpawn);
             EmptyInfo searchEmpty = null;
             List<EmptyInfo> NeedTypeEmpty = defaultSettingEmpty.EnemyInfoList.FindAll(em => em.TypeEmpty == typeEmpty);
-            // Upper directions always take the first flying enemy from the whole list, whatever
-            // typeEmpty says. Other directions take the first non-flying enemy of the requested
-            // type. Stats still come from InfoEmpty, which was chosen by the requested type.
+            // Upper directions take the first flying enemy of the requested type, other directions
+            // the first non-flying one. Stats come from InfoEmpty, chosen by the same type.
             if(partScDirectionSpawn == DirectionPointEnum.LeftUp || partScDirectionSpawn == DirectionPointEnum.RightUp)
             {
-                searchEmpty = defaultSettingEmpty.EnemyInfoList.FirstOrDefault(em => em.CanFly);
+                searchEmpty = NeedTypeEmpty.FirstOrDefault(em => em.CanFly);
             }
             else
             {

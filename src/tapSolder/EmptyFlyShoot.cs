@@ -109,6 +109,7 @@ namespace tapSolder
             {
                 if (Singleton<GameManager>.Instance.CurrentStateGame != StateGameEnum.EndGame)
                 {
+                    _activateState = _armatureComponent.animation.FadeIn("Attack", -1, 1, 0, null, AnimationFadeOutMode.SameGroup);
                     _activateState.resetToPose = false;
                     // Setting autoFadeOutTime to fadeTotalTime lets the current animation fade out
                     // by itself.

@@ -35,6 +35,7 @@ namespace tapSolder
         public void Init(Vector3 targetPostion)
         {
             this.targetPostion = targetPostion;
+            targeTransform = null;
             StartCoroutine(FlyMissile());
         }
         

@@ -228,6 +228,7 @@ namespace tapSolder
             settingOpenButton.GetComponent<RectTransform>().LeanMove(Vector3.zero, time1);
             startGameButton.transform.LeanScale(Vector3.one, .5f);
             moreGameButton.transform.LeanScale(Vector3.one, .5f);
+            _armatureComponentLogo.transform.LeanScale(Vector3.one * 120f, .5f);
             // The button positions are captured here, after Awake and Start have set up the
             // layout.
             defPosMusicButton = settingMusicButton.transform.localPosition;
@@ -280,11 +281,12 @@ namespace tapSolder
         }
 
         /// <summary>
-        /// Closes settings first and waits (time1+time2)*3, which is the length of the three-step
-        /// close slide, before hiding the menu.
+        /// Lets a running settings slide finish, then closes settings and waits (time1+time2)*3,
+        /// which is the length of the three-step close slide, before hiding the menu.
         /// </summary>
         private System.Collections.IEnumerator OnShowNextFrame()
         {
+            yield return new WaitUntil(() => canClick);
             if (openSetting)
             {
                 OpenSetting(false);

@@ -60,11 +60,12 @@ namespace tapSolder
         public void Init()
         {
             currentUpgrade = UpgradeManager.Instance.GetInfoUpgrade(typeUpgrade);
-            UpdateInfo();
             // OnEnable also adds this listener; the list is assumed to ignore duplicates.
             DataManager.Instance.AddMoneyListener(this);
             buyButton.onClick.RemoveAllListeners();
             buyButton.onClick.AddListener(BuyUpgrade);
+            // Last, so that at max level it removes the buy click again.
+            UpdateInfo();
         }
 
         private void OnDisable()
